@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Text.Json;
-using Terraria;
 using Xunit;
 
 namespace Terraria.Tests
@@ -16,9 +15,10 @@ namespace Terraria.Tests
         // A new home with a Documents folder, so gli never writes into the real one.
         readonly string home = Directory.CreateTempSubdirectory().FullName;
 
+        public ProgramTests() => Directory.CreateDirectory(Path.Combine(home, "Documents"));
+
         int Run(params string[] args)
         {
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             var start = new ProcessStartInfo("dotnet") { UseShellExecute = false };
             start.ArgumentList.Add(typeof(Constants).Assembly.Location);
             foreach (string arg in args) start.ArgumentList.Add(arg);
