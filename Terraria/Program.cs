@@ -23,11 +23,9 @@ namespace Terraria
 
             if (args[0] == "hash")
             {
-                string computedHash = ComputeHash(args[1]);
-
                 // Uppercase hex from ComputeHash, so this comparison is case-sensitive and must
                 // stay uppercase.
-                if (computedHash != "A803086E90166A64CC978BE7BF9E44C7022FEFF2410222973F75CA52D8BD257D")
+                if (ComputeHash(args[1]) != "A803086E90166A64CC978BE7BF9E44C7022FEFF2410222973F75CA52D8BD257D")
                 {
                     return 2;
                 }
@@ -37,15 +35,13 @@ namespace Terraria
 
             if (args[0] == "gli")
             {
-                string path = args[1];
-                GenerateGLI(path);
+                GenerateGLI(args[1]);
                 return 0;
             }
 
             if (args[0] == "version")
             {
-                string path = args[1];
-                File.WriteAllText(path, Constants.version);
+                File.WriteAllText(args[1], Constants.version);
                 return 0;
             }
 
@@ -86,15 +82,13 @@ namespace Terraria
         {
             path = Path.Combine(path, "tConfig.exe");
             string fileHash = ComputeHash(path);
-            string appVersion = Constants.version;
-            string appVESuffix = Constants.subVersion;
             string gli =
             "{" + Environment.NewLine+
             "    \"appAuthor\" : \"Tidewright\"," + Environment.NewLine +
             "    \"appHash\" : \"" + fileHash + "\"," + Environment.NewLine +
             "    \"appName\" : \"tConfig\"," + Environment.NewLine +
             "    \"appPath\" : \"" + path.Replace("\\", "\\\\") + "\"," + Environment.NewLine +
-            "    \"appVersion\" : \"1.1.2 " + appVersion + appVESuffix + "\"" + Environment.NewLine +
+            "    \"appVersion\" : \"1.1.2 " + Constants.version + Constants.subVersion + "\"" + Environment.NewLine +
             "}";
 
             // Creates the launcher folder and any missing parents; it does nothing if it already
