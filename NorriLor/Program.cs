@@ -27,9 +27,9 @@ namespace NorriLor
         }
         public static string ComputeHash(string filepath)
         {
-            byte[] s = File.ReadAllBytes(filepath);
+            byte[] byteArray = File.ReadAllBytes(filepath);
             SHA256 mySHA256 = new SHA256Managed();
-            byte[] hashValue = mySHA256.ComputeHash(s);
+            byte[] hashValue = mySHA256.ComputeHash(byteArray);
             // X2 gives two uppercase hex digits per byte, so the 32-byte digest becomes 64
             // characters.
             string stringFromArray = string.Concat(Array.ConvertAll(hashValue, x => x.ToString("X2")));

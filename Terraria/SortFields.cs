@@ -6,7 +6,7 @@ namespace Terraria
     public class SortFields : IComparer<FieldInfo>
     {
         /// <summary>
-        /// Ordinal-style culture-invariant comparison by name, so field order does not vary with
+        /// Culture-invariant comparison by name, so field order does not vary with
         /// the machine's locale.
         /// </summary>
         public int Compare(FieldInfo x, FieldInfo y) 
